@@ -39,8 +39,8 @@ namespace ScreenMenuNet
                     return "";
                 }       
             }
-            // Ignores assignment, which also makes SortMenuItems' "<-" stripping loop forever on a
-            // switch name that keeps that prefix.
+            // Ignores assignment, so a state text starting with "<-" keeps that prefix; SortMenuItems
+            // strips it from a copy of the name.
             set { }
         }
 

@@ -321,13 +321,17 @@ namespace ScreenMenuNet
                 {
                     xSubItemsStack.Push(item as MenuDataItemEx);
                 }
-                while (item.Name.StartsWith("<-"))
+                // The name is stripped once and given back at the end, because a switch ignores
+                // assignment to its name.
+                string sName = item.Name;
+                while (sName.StartsWith("<-"))
                 {
-                    item.Name = item.Name.Substring(2);
+                    sName = sName.Substring(2);
                     // More "<-" markers than open submenus makes Pop throw. OnEndLoad catches that
                     // and stops sorting the remaining menus.
                     xSubItemsStack.Pop();
                 }
+                item.Name = sName;
             }
         }
 

@@ -61,6 +61,18 @@ namespace ScreenMenuNet.Tests
         }
 
         [Fact]
+        public void SwitchClosingSubmenuLeavesLaterBlocksNested()
+        {
+            string sFile = Path.GetTempFileName();
+            File.WriteAllText(sFile, "***SCREEN\n**MAIN\nTITLE=Main\nID_SUB[->Settings]\nORTHO[*SWITCH*]\nID_LINE[Line]^C^C_LINE\n" +
+                "**SECOND\nTITLE=Second\nID_S2[->Draw]\nID_C[Circle]^C^C_CIRCLE\nID_A[<-Arc]^C^C_ARC\nID_E[Erase]^C^C_ERASE\n" +
+                "***SWITCH\n**ORTHO\n0=ID_OFF,<-Ortho off\n1=ID_ON,<-Ortho on\n");
+            var mf = new MenuFile();
+            Assert.True(mf.LoadFromTextFile(sFile));
+            Assert.Equal(new[] { "Settings(<-Ortho off),Line", "Draw(Circle,Arc),Erase" }, mf.ScreenMenu.Select(m => Describe(m.Items)));
+        }
+
+        [Fact]
         public void BinaryKeepsMenusAndRefusesForeignTypes()
         {
             string sFile = Path.GetTempFileName();
