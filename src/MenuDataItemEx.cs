@@ -85,7 +85,7 @@ namespace ScreenMenuNet
         }
 
         /// <summary>
-        /// Does nothing, since expanding and collapsing is handled by the palette.
+        /// Does nothing, since expanding and collapsing is handled by the palette (SideMenu).
         /// </summary>
         public void OnClick(object sender, EventArgs e)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 using ZwSoft.ZwCAD.Windows;
 
@@ -48,8 +49,21 @@ namespace ScreenMenuNet
             if (!mf.LoadFromTextFile(sFile) || !mf.ScreenMenu.Any())
                 return false;
             m_menuFiles.Add(mf);
+            AddPalette(mf);
             PaletteSet.Visible = true;
             return true;
+        }
+
+        /// <summary>
+        /// Adds the file's page to the palette. The WPF types stay in this method, so that AddMenu
+        /// answers for a bad file where WPF can't load.
+        /// </summary>
+        /// <param name="mf"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AddPalette(MenuFile mf)
+        {
+            PaletteSet.AddVisual(string.IsNullOrEmpty(mf.MenuTitle) ? Path.GetFileNameWithoutExtension(mf.FilePath) : mf.MenuTitle,
+                new SideMenu(mf));
         }
 
         public void Dispose()
