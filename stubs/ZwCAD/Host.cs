@@ -29,14 +29,14 @@ namespace ZwSoft.ZwCAD
                 return 1;
             }
             s_typed.Clear();
-            Assembly plugIn = Assembly.LoadFrom(args[0]);
-            List<IExtensionApplication> apps = plugIn.GetExportedTypes()
+            Type[] types = Assembly.LoadFrom(args[0]).GetExportedTypes();
+            List<IExtensionApplication> apps = types
                 .Where(t => t.IsClass && !t.IsAbstract && typeof(IExtensionApplication).IsAssignableFrom(t))
                 .Select(t => (IExtensionApplication)Activator.CreateInstance(t)).ToList();
             foreach (IExtensionApplication app in apps)
                 app.Initialize();
             var commands = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
-            foreach (MethodInfo mi in plugIn.GetExportedTypes().SelectMany(t => t.GetMethods()))
+            foreach (MethodInfo mi in types.SelectMany(t => t.GetMethods()))
             {
                 var cmd = mi.GetCustomAttribute<CommandMethodAttribute>();
                 if (cmd != null)
