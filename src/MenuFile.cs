@@ -327,9 +327,9 @@ namespace ScreenMenuNet
                 while (sName.StartsWith("<-"))
                 {
                     sName = sName.Substring(2);
-                    // More "<-" markers than open submenus makes Pop throw. OnEndLoad catches that
-                    // and stops sorting the remaining menus.
-                    xSubItemsStack.Pop();
+                    // A "<-" marker with no open submenu closes nothing.
+                    if (xSubItemsStack.Any())
+                        xSubItemsStack.Pop();
                 }
                 item.Name = sName;
             }
@@ -863,13 +863,13 @@ namespace ScreenMenuNet
         {
             try
             {
-                // Returns null until a resource DLL is loaded; a missing DllFile means no icons at
-                // all.
+                // Cached bitmaps, also those read from a binary file, are answered first; others
+                // need the resource DLL, so a missing DllFile gives null.
+                if (Bmps.ContainsKey(sBmp))
+                    return Bmps[sBmp];
                 LoadResourceDll();
                 if (IntPtr.Zero == m_hDllInstance)
                     return null; //没有加载资源
-                if (Bmps.ContainsKey(sBmp))
-                    return Bmps[sBmp];
 
                 IntPtr bmpHandle = Win32.LoadImage(m_hDllInstance, sBmp, Win32.ImageType.Bitmap, 0, 0,
                     Win32.LoadImageFlags.LoadTransparent);

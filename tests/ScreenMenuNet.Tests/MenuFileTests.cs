@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using ScreenMenuNet;
@@ -63,12 +64,12 @@ namespace ScreenMenuNet.Tests
         public void SwitchClosingSubmenuLeavesLaterBlocksNested()
         {
             string sFile = Path.GetTempFileName();
-            File.WriteAllText(sFile, "***SCREEN\n**MAIN\nTITLE=Main\nID_SUB[->Settings]\nORTHO[*SWITCH*]\nID_LINE[Line]^C^C_LINE\n" +
+            File.WriteAllText(sFile, "***SCREEN\n**MAIN\nTITLE=Main\nID_SUB[->Settings]\nORTHO[*SWITCH*]\nID_LINE[Line]^C^C_LINE\nID_X[<-Stray]^C^C_X\n" +
                 "**SECOND\nTITLE=Second\nID_S2[->Draw]\nID_C[Circle]^C^C_CIRCLE\nID_A[<-Arc]^C^C_ARC\nID_E[Erase]^C^C_ERASE\n" +
                 "***SWITCH\n**ORTHO\n0=ID_OFF,<-Ortho off\n1=ID_ON,<-Ortho on\n");
             var mf = new MenuFile();
             Assert.True(mf.LoadFromTextFile(sFile));
-            Assert.Equal(new[] { "Settings(<-Ortho off),Line", "Draw(Circle,Arc),Erase" }, mf.ScreenMenu.Select(m => Describe(m.Items)));
+            Assert.Equal(new[] { "Settings(<-Ortho off),Line,Stray", "Draw(Circle,Arc),Erase" }, mf.ScreenMenu.Select(m => Describe(m.Items)));
         }
 
         [Fact]
@@ -76,10 +77,12 @@ namespace ScreenMenuNet.Tests
         {
             string sFile = Path.GetTempFileName();
             MenuFile mf = LoadSample();
+            mf.Bmps["IDB_LINE"] = new Bitmap(16, 16);
             Assert.True(mf.SaveToBinary(sFile));
             MenuFile loaded = MenuFile.LoadFromBinary(sFile);
             Assert.Equal(mf.MenuTitle + mf.MenuVersion, loaded.MenuTitle + loaded.MenuVersion);
             Assert.Equal(mf.ScreenMenu.Select(m => m.Id + Describe(m.Items)), loaded.ScreenMenu.Select(m => m.Id + Describe(m.Items)));
+            Assert.Equal(16, loaded.GetBmp("IDB_LINE").Width);
             mf.Resources.Add(new ForeignResource());
             Assert.True(mf.SaveToBinary(sFile));
             Assert.Null(MenuFile.LoadFromBinary(sFile));
