@@ -29,22 +29,22 @@ namespace ScreenMenuNet
         /// Menus until a caller sets it.
         /// </summary>
         [NonSerialized]
-        private Menus _mMenus;
+        private Menus m_menus;
         public Menus Menus
         {
             get
-            {return _mMenus;}
+            {return m_menus;}
             set
-            {_mMenus = value;}
+            {m_menus = value;}
         }
         public MenuFile(Menus mg)
         {
-            _mMenus = mg;
+            m_menus = mg;
             Init();
         }
         public MenuFile()
         {
-            _mMenus = null;
+            m_menus = null;
             Init();
         }
         /// <summary>
