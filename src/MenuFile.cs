@@ -234,7 +234,7 @@ namespace ScreenMenuNet
                 using (StreamReader sr = new StreamReader(new FileStream(FilePath, FileMode.Open, FileAccess.Read), Encoding.Default))
                 {
                     // Current section: 0 header, 1 SCREEN, 2 POPUP, 3 SWITCH, 4 RESOURCE, as
-                    // returned by Append3. An unknown *** header resets it to 0.
+                    // returned by ParseSectionType. An unknown *** header resets it to 0.
                     int nCurType = 0;
                     string sLine;
                     while ((sLine = sr.ReadLine()) != null)
@@ -252,12 +252,12 @@ namespace ScreenMenuNet
                         }
                         if (sLine.StartsWith("***"))
                         {
-                            nCurType = Append3(TrimQuot(sLine.Substring(3)));
+                            nCurType = ParseSectionType(TrimQuot(sLine.Substring(3)));
                             continue;
                         }
                         if (sLine.StartsWith("**"))
                         {
-                            Append2(nCurType, TrimQuot(sLine.Substring(2)));
+                            AppendBlock(nCurType, TrimQuot(sLine.Substring(2)));
                             continue;
                         }
                         Append(nCurType, sLine);
@@ -414,7 +414,7 @@ namespace ScreenMenuNet
         /// </summary>
         /// <param name="nType"></param>
         /// <param name="sName"></param>
-        private void Append2(int nType, string sName)
+        private void AppendBlock(int nType, string sName)
         {
             try
             {
@@ -446,7 +446,7 @@ namespace ScreenMenuNet
         /// </summary>
         /// <param name="sName"></param>
         /// <returns></returns>
-        private int Append3(string sName)
+        private int ParseSectionType(string sName)
         {
             switch (sName)
             {
