@@ -36,7 +36,7 @@ namespace ScreenMenuNet
         /// 设置过滤名字
         /// </summary>
         /// <param name="filters"></param>
-        public void SetFilers(string[] filters)
+        public void SetFilters(string[] filters)
         {
             Filters = filters;
         }

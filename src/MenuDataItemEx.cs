@@ -95,19 +95,19 @@ namespace ScreenMenuNet
         /// 查询是否含有选项
         /// </summary>
         /// <param name="menuItem">菜单</param>
-        /// <param name="b">是否递归查询</param>
+        /// <param name="bRecursive">是否递归查询</param>
         /// <returns></returns>
-        public bool ContainsItem(IMenuDataItem menuItem, bool b=false)
+        public bool ContainsItem(IMenuDataItem menuItem, bool bRecursive=false)
         {
-            // With b true, searches nested submenus depth-first.
+            // With bRecursive true, searches nested submenus depth-first.
             if(Childs.Contains(menuItem))
                 return true;
-            if(b)
+            if(bRecursive)
             {
                 foreach (var item in Childs)
                 {
-                    MenuDataItemEx item1 = item as MenuDataItemEx;
-                    if (item1!=null && item1.ContainsItem(menuItem, b))
+                    MenuDataItemEx subMenu = item as MenuDataItemEx;
+                    if (subMenu!=null && subMenu.ContainsItem(menuItem, bRecursive))
                     {
                         return true;
                     }

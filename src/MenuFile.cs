@@ -244,7 +244,7 @@ namespace ScreenMenuNet
                             continue;
                         // Lines are classified in this order. An unquoted '=' wins even on a line
                         // starting with "**", and "***" must be tested before "**".
-                        int nEqualIndex = IndexOfSkipQuto(sLine, '=');
+                        int nEqualIndex = IndexOfSkipQuot(sLine, '=');
                         if (nEqualIndex >= 0)
                         {
                             AppendEqual(nCurType, sLine.Substring(0, nEqualIndex), sLine.Substring(nEqualIndex + 1));
@@ -346,12 +346,12 @@ namespace ScreenMenuNet
             {
                 // Item line format is id[name]command, with brackets inside quotes ignored. Lines
                 // without a bracket pair are dropped.
-                int nFirstLBrackets = IndexOfSkipQuto(sLine, '[');
+                int nFirstLBrackets = IndexOfSkipQuot(sLine, '[');
                 if (nFirstLBrackets < 0)
                 {
                     return;
                 }
-                int nRBrackets = IndexOfSkipQuto(sLine, ']', nFirstLBrackets);
+                int nRBrackets = IndexOfSkipQuot(sLine, ']', nFirstLBrackets);
                 if (nRBrackets < 0)
                 {
                     return;
@@ -494,7 +494,7 @@ namespace ScreenMenuNet
                             // comma-separated value its filters, overwriting any earlier line in
                             // the same block.
                             ContextMenu.Last().Name = sVar;
-                            ContextMenu.Last().SetFilers(SplitSkipQuot(sValue, new[] { ',' }));
+                            ContextMenu.Last().SetFilters(SplitSkipQuot(sValue, new[] { ',' }));
                         }
                         break;
                     case 3:
@@ -654,27 +654,27 @@ namespace ScreenMenuNet
         /// <param name="s"></param>
         /// <param name="ch"></param>
         /// <returns></returns>
-        private int IndexOfSkipQuto(string s, char ch, int nStart = 0)
+        private int IndexOfSkipQuot(string s, char ch, int nStart = 0)
         {
             try
             {
-                bool bInLockQuto = false;
+                bool bInLockQuot = false;
                 while (true)
                 {
                     int nIndex = s.IndexOfAny(new[] { ch, '\"' }, nStart);
                     if (nIndex < 0)
                         return -1; //没找到
-                    if ((s[nIndex] == ch) && (!bInLockQuto))
+                    if ((s[nIndex] == ch) && (!bInLockQuot))
                         return nIndex;
                     if (s[nIndex] == '\"')
                     {
-                        if (bInLockQuto && nIndex < (s.Length - 1) && s[nIndex + 1] == '\"')
+                        if (bInLockQuot && nIndex < (s.Length - 1) && s[nIndex + 1] == '\"')
                         {
                             nIndex++;
                         }
                         else
                         {
-                            bInLockQuto = !bInLockQuto;
+                            bInLockQuot = !bInLockQuot;
                         }
                     }
                     nStart = nIndex + 1;
@@ -761,11 +761,11 @@ namespace ScreenMenuNet
         /// <summary>
         /// 菜单展开左侧滑块
         /// </summary>
-        /// <param name="bIsExpandes"></param>
+        /// <param name="bIsExpanded"></param>
         /// <returns></returns>
-        public ImageSource GetExtendedImage(bool bIsExpandes)
+        public ImageSource GetExtendedImage(bool bIsExpanded)
         {
-            return bIsExpandes ? SliderUpImage : SliderDownImage;
+            return bIsExpanded ? SliderUpImage : SliderDownImage;
         }
 
         [NonSerialized]
