@@ -31,8 +31,7 @@ namespace ScreenMenuNet
             get {
                 try
                 {
-                    var sw = MainMenuFile.GetSwitch(Id).CurrentStatus;
-                    return sw.Desc;
+                    return MainMenuFile.GetSwitch(Id).CurrentStatus.Desc;
                 }
                 catch (Exception)
                 {

@@ -926,7 +926,7 @@ namespace ScreenMenuNet
             if (IntPtr.Zero == m_hDllInstance && File.Exists(DllFile))
             {
                 // 0x22 maps the DLL as a data and image resource only, so none of its code runs.
-                m_hDllInstance = Win32.LoadLibraryEx(DllFile, new IntPtr(0), 0x22/* LOAD_LIBRARY_AS_IMAGE_RESOURCE | LOAD_LIBRARY_AS_DATAFILE */);
+                m_hDllInstance = Win32.LoadLibraryEx(DllFile, IntPtr.Zero, 0x22/* LOAD_LIBRARY_AS_IMAGE_RESOURCE | LOAD_LIBRARY_AS_DATAFILE */);
             }
         }
 
